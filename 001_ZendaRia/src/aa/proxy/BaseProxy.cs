@@ -1,0 +1,54 @@
+using ModernHttpClient;
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace ZendaRia.aa.proxy
+{
+    internal class BaseProxy
+    {
+
+        //Http-Aufruf 
+        public static async Task<string> callUrl(string url)
+        {
+            // Throws on a malformed URL before any request is sent; HTTP error statuses are not
+            // checked, so an error page body is returned as text.
+            Uri uri = new Uri(url);
+            using (var httpClient = new HttpClient())
+            {
+                using (var response = await httpClient.GetAsync(uri))
+                {
+                    var content = await response.Content.ReadAsStringAsync();
+                    return content;
+                }
+            }
+        }
+
+
+
+
+        //SoapAufruf
+        public static async Task<string> callSoap(string url, string soapAction, string requestString)
+        {
+            Uri uri = new Uri(url);
+            string content = requestString;
+            using (var httpClient = new HttpClient())
+            {
+                // The SOAPAction header goes on this client only, since each call builds and
+                // disposes its own HttpClient.
+                httpClient.DefaultRequestHeaders.Add("SOAPAction", soapAction);
+                // Body is sent as UTF-8 with content type text/xml.
+                var soapResponse = new StringContent(content, Encoding.UTF8, "text/xml");
+
+                using (var response = await httpClient.PostAsync(uri, soapResponse))
+                {
+                    var Result = await response.Content.ReadAsStringAsync();
+                    return Result;
+                }
+            }
+
+
+        }
+    }
+}

@@ -1,0 +1,279 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using ZendaRia.data;
+using ZendaRia.proxy;
+using Xamarin.Forms;
+
+namespace ZendaRia.pages
+{
+    /// <summary>
+    /// Page that shows one web address in a WebView and turns links carrying appTarget into in-app
+    /// navigation; name identifies it in the navigation stack.
+    /// </summary>
+    class Webpage : ContentPage
+    {
+        public String name;
+
+        private String titel;
+        private String url;
+
+        private WebView webview;
+
+
+        private AppContext ac;
+
+        /// <summary>
+        /// Returning true keeps the page open after stepping back in the web history; only when the
+        /// WebView has no history does the default back handling run.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+
+            if(webview.CanGoBack)
+            {
+                webview.GoBack();
+            }
+            else
+            {
+                base.OnBackButtonPressed();
+                return false;
+            }
+
+            return true;
+        }
+
+
+
+        /// <summary>
+        /// Without a Bundesland the configuration page becomes root. The session is then tried
+        /// three times; only the third failure also goes back to configuration. The WebView stays
+        /// hidden until all tries are done.
+        /// </summary>
+        async private void doInit()
+        {
+
+
+            if(ac.Bundesland == null)
+            {
+                Navigation.InsertPageBefore(new Konfiguration(ac), Navigation.NavigationStack[0]);
+                await Navigation.PopToRootAsync();
+            }
+
+
+            try
+            {      
+                 await VeranstaltungProxy.getSession(ac);
+            }
+            catch(System.Exception e)
+            {
+                await DisplayAlert("Verbindungsfehler", "Bitte überprüfen Sie Ihre Internetverbindung.", "OK");
+            }
+
+            try
+            {
+                await VeranstaltungProxy.getSession(ac);
+            }
+            catch (System.Exception e)
+            {
+                await DisplayAlert("Verbindungsfehler", "Bitte überprüfen Sie Ihre Internetverbindung.", "OK");
+            }
+
+            try
+            {
+                await VeranstaltungProxy.getSession(ac);
+            }
+            catch (System.Exception e)
+            {
+                await DisplayAlert("Verbindungsfehler", "Bitte überprüfen Sie Ihre Internetverbindung.", "OK");
+
+                Navigation.InsertPageBefore(new Konfiguration(ac), Navigation.NavigationStack[0]);
+                await Navigation.PopToRootAsync();
+            }
+
+            webview.IsVisible = true;
+
+        }
+
+
+
+        public Webpage(AppContext p_ac, String p_titel, String p_url, String p_name)
+        {
+
+            name = p_name;
+            titel = p_titel;
+            url = p_url;
+            ac = p_ac;
+
+            Title = p_titel;
+
+
+            NavigationPage.SetHasNavigationBar(this, false);
+            // Runs before webview is assigned; doInit only touches webview after its first await,
+            // so this depends on getSession not finishing synchronously.
+            doInit();
+
+            webview = new WebView
+            {
+                VerticalOptions = LayoutOptions.Fill,
+                IsVisible = false
+            };
+
+  
+            Content = webview;
+
+         
+            webview.Source = url;
+            webview.Navigating += webOnNavigating;
+            webview.Navigated += webOnEndNavigating;
+
+        
+        }
+
+
+        async void ToolbarItemsOnClick(object sender, EventArgs e)
+        {
+
+             var item = (ToolbarItem)sender;
+            
+
+             if(item.Text == "Einstellungen")
+             {
+                 Navigation.InsertPageBefore(new Konfiguration1(ac), Navigation.NavigationStack[0]);
+                await Navigation.PopToRootAsync();
+             }
+
+             if (item.Text == "Veranstaltungen")
+             {
+                 ac.startVesgSuche(this);
+             }
+
+             if (item.Text == "Erweiterte Suche")
+             {
+                 ac.startVesgErwSuche(this);
+              }
+
+
+        
+
+        }
+
+        /// <summary>
+        /// Only a parameter that follows an '&amp;' is read, so the first parameter after '?' still
+        /// carries the '?' and never matches a key. Without an '&amp;' nothing is read at all.
+        /// </summary>
+        async void webOnNavigating(object sender, WebNavigatingEventArgs e)
+        {
+
+
+            String targetPage = null;
+            String targetPageParam = null;
+            String url = e.Url;
+
+            if (url.Contains("?"))
+            {
+                url = url.Substring(url.IndexOf("?"));
+                if (url.Contains("&"))
+                {
+
+                    foreach (String s in url.Split('&'))
+                    {
+
+                        if (s.Contains("="))
+                        {
+                            string key = s.Substring(0, s.IndexOf("="));
+                            string val = s.Substring(s.IndexOf("=") + 1);
+
+                            if (key == "appTarget")
+                            {
+                                targetPage = val;
+                            }
+
+                            if (key == "appTargetParameter")
+                            {
+                                targetPageParam = val;
+                            }
+
+                        }
+                    }
+                }
+            }
+
+
+            if (targetPage != null && targetPage.Length > 0)
+            {
+
+                // For "uri" the parameter is unescaped and opened outside the app, and the page
+                // stays as it is.
+                if (targetPage == "uri")
+                {
+                    targetPageParam = Uri.UnescapeDataString(targetPageParam);
+                    Device.OpenUri(new Uri(targetPageParam));
+                    return;
+                }
+
+
+                //pruefen ob webseite in stacktrace ist
+                int pos = 0, idx = 0;
+
+                // pos counts from 1, so idx is the position of the last Webpage whose name
+                // matches, and 0 when none does.
+                foreach (var element in Navigation.NavigationStack)
+                {
+                    pos++;
+                    if (element.GetType() == typeof(Webpage) && ((Webpage)element).name == targetPage)
+                        idx = pos;
+                }
+
+
+                //hat stack funde von ziel und aktuell abheben
+                if (idx > 0)
+                {
+                    // Pops back to the match itself, e.g. stack count 5 with the match at 3 pops 2
+                    // pages; the matching page is then pushed again fresh.
+                    int popCount = Navigation.NavigationStack.Count - idx;
+                    for (int i = 0; i < popCount; i++)
+                    {
+                       await Navigation.PopAsync();
+                    }
+
+                }
+
+                //ziel im stack neu laden //sprich refresh
+
+                if (targetPage == "veranstaltung")
+                {
+                    await Navigation.PushAsync(new Webpage(ac, "Veranstaltung", ac.getVesgDetailUrl(targetPageParam), targetPage));
+                }
+
+                if (targetPage == "anmeldung")
+                {
+                    await Navigation.PushAsync(new Webpage(ac, "Anmeldung", ac.getAnmeldungDetailUrl(targetPageParam), targetPage));
+                }
+
+                if (targetPage == "veranstaltungsuche")
+                {
+                    await Navigation.PushAsync(new Webpage(ac, "BRARERIX Mobil", ac.getVesgSearchUrl(), targetPage));
+                }
+
+                if (targetPage == "konfiguration")
+                {
+                    await Navigation.PushAsync(new Konfiguration(ac));
+                }
+
+            }
+
+        }
+
+
+
+        async void webOnEndNavigating(object sender, WebNavigatedEventArgs e)
+        {
+        }
+
+    }
+
+
+
+
+}
