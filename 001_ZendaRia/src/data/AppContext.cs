@@ -113,7 +113,7 @@ namespace ZendaRia.data
             return getUrl("/katalog/pages/app/ping.jsp", null);
         }
 
-        public async void startVesgSuche(Page page)
+        public async void startVesgSuche(Xamarin.Forms.Page page)
         {
             // On Android with pages above the root, the search page is inserted under the current
             // root and the stack popped to it, so it becomes the new root instead of stacking
@@ -130,7 +130,7 @@ namespace ZendaRia.data
 
         }
 
-        public async void startVesgErwSuche(Page page)
+        public async void startVesgErwSuche(Xamarin.Forms.Page page)
         {
             // Same root replacement as the plain search, but on every platform.
             if (page.Navigation.NavigationStack.Count > 1)

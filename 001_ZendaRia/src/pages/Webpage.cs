@@ -56,7 +56,7 @@ namespace ZendaRia.pages
 
             if(ac.Bundesland == null)
             {
-                Navigation.InsertPageBefore(new Konfiguration(ac), Navigation.NavigationStack[0]);
+                Navigation.InsertPageBefore(new Konfiguration1(ac), Navigation.NavigationStack[0]);
                 await Navigation.PopToRootAsync();
             }
 
@@ -87,7 +87,7 @@ namespace ZendaRia.pages
             {
                 await DisplayAlert("Verbindungsfehler", "Bitte überprüfen Sie Ihre Internetverbindung.", "OK");
 
-                Navigation.InsertPageBefore(new Konfiguration(ac), Navigation.NavigationStack[0]);
+                Navigation.InsertPageBefore(new Konfiguration1(ac), Navigation.NavigationStack[0]);
                 await Navigation.PopToRootAsync();
             }
 
@@ -258,7 +258,7 @@ namespace ZendaRia.pages
 
                 if (targetPage == "konfiguration")
                 {
-                    await Navigation.PushAsync(new Konfiguration(ac));
+                    await Navigation.PushAsync(new Konfiguration1(ac));
                 }
 
             }

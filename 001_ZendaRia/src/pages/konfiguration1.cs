@@ -1,6 +1,5 @@
 using System;
 using ZendaRia.data;
-using ZendaRia.utils;
 using Xamarin.Forms;
 
 namespace ZendaRia.pages

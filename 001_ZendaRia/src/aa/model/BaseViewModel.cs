@@ -5,7 +5,7 @@ namespace ZendaRia.aa.model
     /// <summary>
     /// Xamarin.Forms bindings subscribe to PropertyChanged to refresh values shown on screen.
     /// </summary>
-    class BaseViewModel : INotifyPropertyChanged
+    public class BaseViewModel : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -1,4 +1,3 @@
-using ModernHttpClient;
 using System;
 using System.Net.Http;
 using System.Text;

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using ZendaRia.data.common;
 using ZendaRia.aa.lib.util;
 
 namespace ZendaRia.pages.veranstaltung
