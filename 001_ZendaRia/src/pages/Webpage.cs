@@ -227,6 +227,9 @@ namespace ZendaRia.pages
 
 
                 //hat stack funde von ziel und aktuell abheben
+                // Popping takes this page out of the stack, and its own Navigation with it, so the
+                // pops and the push go through the application's NavigationPage.
+                INavigation navigation = Application.Current.MainPage.Navigation;
                 if (idx > 0)
                 {
                     // Pops back to the match itself, e.g. stack count 5 with the match at 3 pops 2
@@ -234,7 +237,7 @@ namespace ZendaRia.pages
                     int popCount = Navigation.NavigationStack.Count - idx;
                     for (int i = 0; i < popCount; i++)
                     {
-                       await Navigation.PopAsync();
+                       await navigation.PopAsync();
                     }
 
                 }
@@ -243,22 +246,22 @@ namespace ZendaRia.pages
 
                 if (targetPage == "veranstaltung")
                 {
-                    await Navigation.PushAsync(new Webpage(ac, "Veranstaltung", ac.getVesgDetailUrl(targetPageParam), targetPage));
+                    await navigation.PushAsync(new Webpage(ac, "Veranstaltung", ac.getVesgDetailUrl(targetPageParam), targetPage));
                 }
 
                 if (targetPage == "anmeldung")
                 {
-                    await Navigation.PushAsync(new Webpage(ac, "Anmeldung", ac.getAnmeldungDetailUrl(targetPageParam), targetPage));
+                    await navigation.PushAsync(new Webpage(ac, "Anmeldung", ac.getAnmeldungDetailUrl(targetPageParam), targetPage));
                 }
 
                 if (targetPage == "veranstaltungsuche")
                 {
-                    await Navigation.PushAsync(new Webpage(ac, "BRARERIX Mobil", ac.getVesgSearchUrl(), targetPage));
+                    await navigation.PushAsync(new Webpage(ac, "BRARERIX Mobil", ac.getVesgSearchUrl(), targetPage));
                 }
 
                 if (targetPage == "konfiguration")
                 {
-                    await Navigation.PushAsync(new Konfiguration1(ac));
+                    await navigation.PushAsync(new Konfiguration1(ac));
                 }
 
             }
