@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Android;
+using Xamarin.Forms;
+using Xunit;
+using ZendaRia.data;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ZendaRia.Tests
+{
+    /// <summary>
+    /// The app started from MainActivity on the phone stand-in, against the catalogue replacement.
+    /// </summary>
+    public class PhoneTests : IClassFixture<Katalog>, IDisposable
+    {
+        readonly Katalog katalog;
+
+        public PhoneTests(Katalog katalog)
+        {
+            this.katalog = katalog;
+            Environment.SetEnvironmentVariable("KATALOG_URL", katalog.Url);
+            Environment.SetEnvironmentVariable("PHONE_DATA", Directory.CreateTempSubdirectory().FullName);
+        }
+
+        public void Dispose() => Phone.Quit();
+
+        static string Stack() => Phone.Run(() => string.Join(",", Phone.Application.MainPage.Navigation.NavigationStack
+            .Select(p => p.GetType().Name + ":" + p.Title)));
+
+        static void Until(Func<bool> condition)
+        {
+            for (int i = 0; !condition(); i++)
+            {
+                Assert.True(i < 500, "timed out; the screen is:\n" + Phone.Screen);
+                Thread.Sleep(20);
+            }
+        }
+
+        static void ChooseThueringen()
+        {
+            Phone.Start();
+            Phone.WaitFor("[2] Thüringen");
+            Phone.Command("link 2");
+            Phone.WaitFor("Erste Hilfe in der Schule (Erfurt)");
+        }
+
+        [Fact]
+        public void FirstStartShowsTheStates()
+        {
+            Phone.Start();
+            string screen = Phone.WaitFor("== Konfiguration [Konfiguration1]");
+            Assert.Contains("[1] Brandenburg", screen);
+            Assert.Contains("[3] Hamburg", screen);
+        }
+
+        [Fact]
+        public void ChoosingAStateStoresItAndOpensTheSearch()
+        {
+            ChooseThueringen();
+            Assert.Equal("url", Phone.Alerts.Single());
+            Assert.Equal("Thüringen", Phone.Run(() => Xamarin.Forms.Application.Current.Properties["bundesland"]));
+            Assert.Contains("== Suche [Webpage]\n\nweb view: " + katalog.Url
+                + "/katalog/pages/app/veranstaltungsuche/detail.jsp?init=true&appp=phone,android,", Phone.Screen);
+            Assert.Equal("Startseite:,Webpage:Suche", Stack());
+        }
+
+        [Fact]
+        public void AStoredStateGoesStraightToTheSearch()
+        {
+            ChooseThueringen();
+            Phone.Command("quit");
+            Phone.Start();
+            Assert.Contains("== BRARERIX Mobil [Webpage]", Phone.WaitFor("Englisch in der Grundschule"));
+        }
+
+        [Fact]
+        public void WithoutTheServerThreeAlertsMakeTheStatesTheRoot()
+        {
+            Environment.SetEnvironmentVariable("KATALOG_URL", "http://127.0.0.1:" + Katalog.FreePort());
+            Phone.Start();
+            Phone.WaitFor("[2] Thüringen");
+            Phone.Command("link 2");
+            Until(() => Phone.Alerts.Count == 4);
+            Assert.Equal(new[] { "url", "Verbindungsfehler", "Verbindungsfehler", "Verbindungsfehler" }, Phone.Alerts);
+            Until(() => Stack() == "Konfiguration1:Konfiguration");
+            Phone.WaitFor("== Konfiguration [Konfiguration1]");
+        }
+
+        [Fact]
+        public void InAppLinksOpenTheirTargets()
+        {
+            ChooseThueringen();
+            Phone.Command("link 2");
+            Phone.WaitFor("== Veranstaltung [Webpage]\n\nweb view: " + katalog.Url + "/katalog/pages/app/veranstaltung/detail.jsp?tspi=102&appp=phone,android,");
+            Phone.WaitFor("[3] Zum Anbieter");
+            Phone.Command("link 3");
+            Until(() => Phone.OpenedOutside.Contains("https://anbieter-two.example/kurse/102"));
+            Phone.Command("link 1");
+            Phone.WaitFor("Anmeldung zu Erste Hilfe in der Schule am 20.04.2027");
+            Assert.Equal("Startseite:,Webpage:Suche,Webpage:Veranstaltung,Webpage:Anmeldung", Stack());
+            Phone.Command("link " + katalog.Url + "/katalog/pages/app/veranstaltungsuche/detail.jsp?init=true&appTarget=veranstaltungsuche");
+            Until(() => Stack() == "Startseite:,Webpage:Suche,Webpage:BRARERIX Mobil");
+            Phone.WaitFor("[4] Bundesland wechseln");
+            Phone.Command("link 4");
+            Phone.WaitFor("== Konfiguration [Konfiguration1]");
+        }
+
+        [Fact]
+        public void BackGoesThroughTheWebHistoryThenLeavesThePage()
+        {
+            ChooseThueringen();
+            Phone.Command("link 1");
+            Phone.WaitFor("== Veranstaltung [Webpage]");
+            Phone.Command("back");
+            Phone.WaitFor("== Suche [Webpage]\n\nweb view: " + katalog.Url + "/katalog/pages/app/veranstaltung/detail.jsp?tspi=101&appTarget=veranstaltung");
+            Phone.Command("back");
+            Phone.WaitFor("detail.jsp?init=true&appp=phone,android,");
+            Phone.Command("back");
+            Phone.WaitFor("[Startseite]");
+        }
+
+        [Fact]
+        public void PingGivesTheServersPingPage()
+        {
+            ChooseThueringen();
+            var ping = Phone.Run(() => new ZendaRia.data.AppContext().ping());
+            Assert.True(ping.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal("OK", ping.Result);
+        }
+
+        [Fact]
+        public void GetUrlAddsTheAppParameterToTheStatesAddress()
+        {
+            Phone.Start();
+            Phone.WaitFor("[Konfiguration1]");
+            Phone.Run(() =>
+            {
+                var ac = new ZendaRia.data.AppContext();
+                Assert.Equal("none", ac.ServiceUrl);
+                ac.Bundesland = BobjBundesland.getBundesland("Hamburg");
+                Assert.Equal(katalog.Url + "/katalog/services", ac.ServiceUrl);
+                Assert.Equal(katalog.Url + "/p.jsp?appp=phone,android,", ac.getUrl("/p.jsp", null));
+                Assert.Equal(katalog.Url + "/p.jsp?tspi=7&appp=phone,android,", ac.getUrl("/p.jsp", "tspi=7"));
+            });
+        }
+    }
+}
