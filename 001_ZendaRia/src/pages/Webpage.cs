@@ -127,6 +127,12 @@ namespace ZendaRia.pages
             webview.Navigating += webOnNavigating;
             webview.Navigated += webOnEndNavigating;
 
+            foreach (String text in new[] { "Einstellungen", "Veranstaltungen", "Erweiterte Suche", "Veranstaltungskatalog" })
+            {
+                var item = new ToolbarItem { Text = text };
+                item.Clicked += ToolbarItemsOnClick;
+                ToolbarItems.Add(item);
+            }
         
         }
 
@@ -152,6 +158,11 @@ namespace ZendaRia.pages
              {
                  ac.startVesgErwSuche(this);
               }
+
+             if (item.Text == "Veranstaltungskatalog")
+             {
+                 await Navigation.PushAsync(new veranstaltung.Suche(ac));
+             }
 
 
         
