@@ -28,6 +28,7 @@ namespace ZendaRia.pages.veranstaltung
 			searchBar.Placeholder = "Veranstaltung suchen";
 			
 			buttonErweiterteSuche.Clicked += OnButtonErweiterteSucheClicked;
+			searchBar.SearchButtonPressed += OnSearchButtonPressed;
 			
 			
 			// The DataTemplate that will provide
@@ -90,7 +91,7 @@ namespace ZendaRia.pages.veranstaltung
 		
 		private async void loadData() {	
 			try {
-				AppContext.CurrentVeranstaltungSearchObj= new SobjVeranstaltung();
+				AppContext.CurrentVeranstaltungSearchObj= new SobjVeranstaltung() { Suchbegriff= searchBar.Text };
 				await AppContext.search();
 				ausgabe.Text= "";
 				listView.ItemsSource = AppContext.CurrentVeranstaltungSearchObj.Results;
@@ -104,6 +105,12 @@ namespace ZendaRia.pages.veranstaltung
 		
 		void OnButtonErweiterteSucheClicked (object sender, EventArgs e)
 		{
+			AppContext.startVesgErwSuche(this);
+		}
+		
+		void OnSearchButtonPressed (object sender, EventArgs e)
+		{
+			loadData();
 		}
 		
 		void OnButtonClicked (object sender, EventArgs e)
