@@ -132,6 +132,62 @@ namespace ZendaRia.Tests
         }
 
         [Fact]
+        public void MenuItemsLeadWhereTheirBranchesSay()
+        {
+            ChooseThueringen();
+            Phone.Command("press Veranstaltungen");
+            Until(() => Stack() == "Webpage:BRARERIX Mobil");
+            Phone.Command("press Erweiterte Suche");
+            Until(() => Stack() == "Webpage:BRARERIX Mobil,Webpage:Erweiterte Suche");
+            Phone.Command("press Veranstaltungskatalog");
+            Until(() => Stack() == "Webpage:BRARERIX Mobil,Webpage:Erweiterte Suche,Suche:Veranstaltungskatalog");
+            Phone.Command("back");
+            Phone.WaitFor("== Erweiterte Suche [Webpage]");
+            Phone.Command("press Einstellungen");
+            Until(() => Stack() == "Konfiguration1:Konfiguration");
+        }
+
+        [Fact]
+        public void TheCatalogueListsTheServersCoursesAndATermNarrowsThem()
+        {
+            ChooseThueringen();
+            Phone.Command("press Veranstaltungskatalog");
+            Phone.WaitFor("(3) Englisch in der Grundschule Ort: Hamburg Termin: 08.05.2027 Ausgebucht");
+            Phone.Command("search erfurt");
+            string screen = Phone.WaitFor("[search bar] erfurt\n[button] Erweiterte Suche\n(1) Erste Hilfe in der Schule Ort: Erfurt");
+            Assert.DoesNotContain("(2)", screen);
+            Phone.Command("press Erweiterte Suche");
+            Until(() => Stack() == "Webpage:Erweiterte Suche");
+        }
+
+        [Fact]
+        public void TheCatalogueShowsTheErrorWhenTheServerIsStopped()
+        {
+            using (var stopped = new Katalog())
+            {
+                Environment.SetEnvironmentVariable("KATALOG_URL", stopped.Url);
+                ChooseThueringen();
+            }
+            Phone.Command("press Veranstaltungskatalog");
+            Phone.WaitFor("Fehler:");
+            Until(() => Phone.Alerts.Contains("Fehler"));
+        }
+
+        [Fact]
+        public void TappingARowOpensTheCourseAndAnmeldenItsRegistration()
+        {
+            ChooseThueringen();
+            Phone.Command("press Veranstaltungskatalog");
+            Phone.WaitFor("(3) Englisch");
+            Phone.Command("row 3");
+            Phone.WaitFor("web view: " + katalog.Url + "/katalog/pages/app/veranstaltung/detail.jsp?tspi=103&appp=phone,android,");
+            Assert.Equal("Tom Fischer", Phone.Run(() => ((pages.veranstaltung.Detail)Phone.Application.MainPage.Navigation.NavigationStack.Last())
+                .AppContext.CurrentVeranstaltung.Dozenten));
+            Phone.Command("press Anmelden");
+            Phone.WaitFor("web view: " + katalog.Url + "/katalog/pages/app/anmeldung/detail.jsp?tspi=103&appp=phone,android,");
+        }
+
+        [Fact]
         public void GetUrlAddsTheAppParameterToTheStatesAddress()
         {
             Phone.Start();
