@@ -35,6 +35,10 @@ namespace ZendaRia.Tests
             return port;
         }
 
-        public void Dispose() => process.Kill();
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
     }
 }
