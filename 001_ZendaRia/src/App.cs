@@ -16,10 +16,9 @@ namespace ZendaRia
             string katalogUrl = Environment.GetEnvironmentVariable("KATALOG_URL");
             if (!String.IsNullOrEmpty(katalogUrl))
             {
-                foreach (BobjBundesland bl in BobjBundesland.bundeslaender)
+                for (int i = 0; i < BobjBundesland.bundeslaender.Length; i++)
                 {
-                    bl.Url = katalogUrl;
-                    bl.ServiceUrl = katalogUrl + "/katalog/services";
+                    BobjBundesland.bundeslaender[i] = new BobjBundesland(BobjBundesland.bundeslaender[i].Name, katalogUrl);
                 }
             }
             MainPage = new NavigationPage(new Startseite(new AppContext()));

@@ -17,7 +17,7 @@ namespace ZendaRia.proxy
 
         public static async Task<List<RobjVeranstaltung>> search(AppContext ac, SobjVeranstaltung sobj)
         {
-            XDocument answer = await call(ac, "search", new XElement("suchbegriff", sobj.Suchbegriff ?? ""));
+            XDocument answer = await call(ac, "search", new XElement("suchbegriff", sobj.Suchbegriff));
             return answer.Descendants("veranstaltung").Select(read<RobjVeranstaltung>).ToList();
         }
 
