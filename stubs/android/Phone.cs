@@ -383,9 +383,7 @@ namespace Android
                 }
                 history.Push(view.Source);
                 Show(source);
-                bool success = Load();
-                view.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url,
-                    success ? WebNavigationResult.Success : WebNavigationResult.Failure));
+                Load();
             }
 
             public string Describe()
@@ -400,20 +398,23 @@ namespace Android
             }
 
             /// <summary>
-            /// Reads the page of the current source, fetched for an http address; false when it
-            /// can't be had.
+            /// Reads the page of the current source, fetched for an http address. A newly read
+            /// source raises Navigated afterwards, as a web view does once a page has loaded.
             /// </summary>
-            bool Load()
+            void Load()
             {
                 if (view.Source == loaded)
                 {
-                    return text != null;
+                    return;
                 }
-                loaded = view.Source;
+                WebViewSource source = loaded = view.Source;
                 links.Clear();
                 string address = (loaded as UrlWebViewSource)?.Url ?? (loaded as HtmlWebViewSource)?.BaseUrl;
                 string html = (loaded as HtmlWebViewSource)?.Html;
                 text = null;
+                bool success = false;
+                Post(() => view.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, address,
+                    success ? WebNavigationResult.Success : WebNavigationResult.Failure)));
                 try
                 {
                     if (html == null && address != null && address.StartsWith("http"))
@@ -424,11 +425,11 @@ namespace Android
                 catch (HttpRequestException e)
                 {
                     text = "\n  Webseite nicht verfügbar: " + e.Message;
-                    return false;
+                    return;
                 }
                 if (html == null)
                 {
-                    return false;
+                    return;
                 }
                 html = Regex.Replace(html, @"<(script|style|head)\b.*?</\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
                 foreach (Match m in link.Matches(html))
@@ -438,7 +439,7 @@ namespace Android
                         ? href : new Uri(new Uri(address), href).AbsoluteUri });
                 }
                 text = Plain(Regex.Replace(html, @"<(br|/p|/div|/span|/h\d|/tr|/li)\b[^>]*>", "\n"));
-                return true;
+                success = true;
             }
 
             static string Plain(string html) => string.Concat(WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " ")).Split('\n')
