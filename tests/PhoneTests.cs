@@ -54,6 +54,12 @@ namespace ZendaRia.Tests
             string screen = Phone.WaitFor("== Konfiguration [Konfiguration1]");
             Assert.Contains("[1] Brandenburg", screen);
             Assert.Contains("[3] Hamburg", screen);
+            // Once shown, the list is not loaded again and again.
+            int loads = 0;
+            Phone.Run(() => ((WebView)((ScrollView)((ContentPage)Phone.Application.MainPage.Navigation.NavigationStack.Last()).Content).Content)
+                .Navigated += (sender, e) => loads++);
+            Thread.Sleep(500);
+            Assert.Equal(0, Phone.Run(() => loads));
         }
 
         [Fact]

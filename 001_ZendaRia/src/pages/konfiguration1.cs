@@ -52,7 +52,7 @@ namespace ZendaRia.pages
             if (Device.OS == TargetPlatform.Android)
             {
                 styleTag += @"div { 
-                            background - image: url(""data: image / png; base64,iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAYAAAAf8 / 9hAAAAGXRFWHRTb2Z0d2FyZQBBZG9iZSBJbWFnZVJlYWR5ccllPAAAAchJREFUeNpi + P//PwM69g8IynT38OrFJoeOGUEEMigoLEljZmKe+f7De4Y3r1/3b9q0vogBD2BCF1BWUu3Q0NBiUFVRY5CUlCr09Q3oJckAfgF+HwlJyXcKiooMikpKDEB2kbePXx8uAzC8AAIbN223YGVl3fr+/Tuhhw8eMNy9d5fh+bOnfdu2bSkm6AIQ8PfzPPH9+3dvXl6+99IyMgwK8goM4uISRR6e3r1EGQACwUG+J358/+bFy8P7XlpamkFOTo5BXEysyN3ds5coA0AgLCzoxJ8/v535+fmfycjIMoCwkJBQkYOD03SiDACBr9++MjAxMzPw8vEyCAoKMvDx8TGws7MT54KqqhoLoAv2/vn9S+r3798Mf/7+Yfj792/fzp3bMwkakJ6RZcHDy7uNkZFJ8MvXLwyvX79iePniRd+cObNQYoIFm+aUlFQLWVnZrfx8vIJ///xiePf2E8PTp0/7Jk7sx4hGDAMSE5OsZGRkNvPzCwiBksjbt+8Ynj9/1j958qRibJZhGCAqKrpFQEBAkJGRgQGYkICan/dNmza1mOikzMbGWgEKrHdAzU+fPe3HpxkMsGXRwsKirOTkZKKyM0CAAQCDzPQ+2aJM2gAAAABJRU5ErkJggg=="");
+                            background-image: url(""data:image/png;base64,iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAYAAAAf8/9hAAAAGXRFWHRTb2Z0d2FyZQBBZG9iZSBJbWFnZVJlYWR5ccllPAAAAchJREFUeNpi+P//PwM69g8IynT38OrFJoeOGUEEMigoLEljZmKe+f7De4Y3r1/3b9q0vogBD2BCF1BWUu3Q0NBiUFVRY5CUlCr09Q3oJckAfgF+HwlJyXcKiooMikpKDEB2kbePXx8uAzC8AAIbN223YGVl3fr+/Tuhhw8eMNy9d5fh+bOnfdu2bSkm6AIQ8PfzPPH9+3dvXl6+99IyMgwK8goM4uISRR6e3r1EGQACwUG+J358/+bFy8P7XlpamkFOTo5BXEysyN3ds5coA0AgLCzoxJ8/v535+fmfycjIMoCwkJBQkYOD03SiDACBr9++MjAxMzPw8vEyCAoKMvDx8TGws7MT54KqqhoLoAv2/vn9S+r3798Mf/7+Yfj792/fzp3bMwkakJ6RZcHDy7uNkZFJ8MvXLwyvX79iePniRd+cObNQYoIFm+aUlFQLWVnZrfx8vIJ///xiePf2E8PTp0/7Jk7sx4hGDAMSE5OsZGRkNvPzCwiBksjbt+8Ynj9/1j958qRibJZhGCAqKrpFQEBAkJGRgQGYkICan/dNmza1mOikzMbGWgEKrHdAzU+fPe3HpxkMsGXRwsKirOTkZKKyM0CAAQCDzPQ+2aJM2gAAAABJRU5ErkJggg=="");
                         } ";
             }
             styleTag += @"
@@ -86,6 +86,8 @@ namespace ZendaRia.pages
             string b = null;
             if (e.Url != null && e.Url.Contains("bundesland/"))
             {
+                // The pseudo URL is not loaded; only the state is taken from it.
+                e.Cancel = true;
                 b = e.Url.Substring(e.Url.LastIndexOf("bundesland/") + 11);
                 // State names may reach here percent-encoded (spaces, umlauts), so they are
                 // unescaped before lookup.
@@ -108,8 +110,12 @@ namespace ZendaRia.pages
 
         private async void webOnEndNavigating(object sender, WebNavigatedEventArgs e)
         {
-            // Reloading here too keeps the list shown once any navigation has finished.
-            reloadHtml();
+            // Reloading here too puts the list back once a state link has been loaded; the list's
+            // own loading finishes here as well and is left as it is.
+            if (e.Url != null && e.Url.Contains("bundesland/"))
+            {
+                reloadHtml();
+            }
         }
 
     }
