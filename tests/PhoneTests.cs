@@ -173,10 +173,15 @@ namespace ZendaRia.Tests
             {
                 Environment.SetEnvironmentVariable("KATALOG_URL", stopped.Url);
                 ChooseThueringen();
+                Phone.Command("press Veranstaltungskatalog");
+                Phone.WaitFor("(3) Englisch");
             }
-            Phone.Command("press Veranstaltungskatalog");
-            Phone.WaitFor("Fehler:");
+            Phone.Command("row 1");
             Until(() => Phone.Alerts.Contains("Fehler"));
+            Assert.EndsWith("Suche:Veranstaltungskatalog", Stack());
+            Phone.Command("search erfurt");
+            Phone.WaitFor("Fehler:");
+            Until(() => Phone.Alerts.Count(alert => alert == "Fehler") == 2);
         }
 
         [Fact]

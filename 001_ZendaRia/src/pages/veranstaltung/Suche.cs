@@ -84,7 +84,13 @@ namespace ZendaRia.pages.veranstaltung
 			if (e.Item == null) return; //--> end of method <--
 			
 			((RobjVeranstaltung)e.Item).Selected= true;			
-			await AppContext.loadVeranstaltung();
+			try {
+				await AppContext.loadVeranstaltung();
+			}
+			catch(Exception ex) {
+				await DisplayAlert("Fehler", "Fehler:" + ex + "  \n AppContext.ServiceUrl:" + AppContext.ServiceUrl, "OK");
+				return; //--> end of method <--
+			}
 			
 		    await this.Navigation.PushAsync(new Detail(AppContext));
 		}
