@@ -107,8 +107,8 @@ namespace ZendaRia.Tests
             Phone.Command("link 1");
             Phone.WaitFor("Anmeldung zu Erste Hilfe in der Schule am 20.04.2027");
             Assert.Equal("Startseite:,Webpage:Suche,Webpage:Veranstaltung,Webpage:Anmeldung", Stack());
-            Phone.Command("link " + katalog.Url + "/katalog/pages/app/veranstaltungsuche/detail.jsp?init=true&appTarget=veranstaltungsuche");
-            Until(() => Stack() == "Startseite:,Webpage:Suche,Webpage:BRARERIX Mobil");
+            Phone.Command("link " + katalog.Url + "/katalog/pages/app/veranstaltungsuche/detail.jsp?appTarget=veranstaltungsuche");
+            Until(() => Stack() == "Startseite:,Webpage:BRARERIX Mobil");
             Phone.WaitFor("[4] Bundesland wechseln");
             Phone.Command("link 4");
             Phone.WaitFor("== Konfiguration [Konfiguration1]");
@@ -118,10 +118,13 @@ namespace ZendaRia.Tests
         public void BackGoesThroughTheWebHistoryThenLeavesThePage()
         {
             ChooseThueringen();
+            string course = "web view: " + katalog.Url + "/katalog/pages/app/veranstaltung/detail.jsp?tspi=101\n";
+            Phone.Command("link " + katalog.Url + "/katalog/pages/app/veranstaltung/detail.jsp?tspi=101");
+            Phone.WaitFor("== Suche [Webpage]\n\n" + course);
             Phone.Command("link 1");
-            Phone.WaitFor("== Veranstaltung [Webpage]");
+            Phone.WaitFor("== Anmeldung [Webpage]");
             Phone.Command("back");
-            Phone.WaitFor("== Suche [Webpage]\n\nweb view: " + katalog.Url + "/katalog/pages/app/veranstaltung/detail.jsp?tspi=101&appTarget=veranstaltung");
+            Phone.WaitFor("== Suche [Webpage]\n\n" + course);
             Phone.Command("back");
             Phone.WaitFor("detail.jsp?init=true&appp=phone,android,");
             Phone.Command("back");

@@ -46,9 +46,9 @@ namespace ZendaRia.pages
 
 
         /// <summary>
-        /// Without a Bundesland the configuration page becomes root. The session is then tried
-        /// three times; only the third failure also goes back to configuration. The WebView stays
-        /// hidden until all tries are done.
+        /// Without a Bundesland the configuration page becomes root and nothing else is done.
+        /// Otherwise the session is tried three times; only the third failure also goes back to
+        /// configuration. The WebView stays hidden until all tries are done.
         /// </summary>
         async private void doInit()
         {
@@ -58,6 +58,7 @@ namespace ZendaRia.pages
             {
                 Navigation.InsertPageBefore(new Konfiguration1(ac), Navigation.NavigationStack[0]);
                 await Navigation.PopToRootAsync();
+                return;
             }
 
 
@@ -170,8 +171,8 @@ namespace ZendaRia.pages
         }
 
         /// <summary>
-        /// Only a parameter that follows an '&amp;' is read, so the first parameter after '?' still
-        /// carries the '?' and never matches a key. Without an '&amp;' nothing is read at all.
+        /// Reads appTarget and appTargetParameter from the link's query. A link with an appTarget is
+        /// handled by the app and not loaded in the WebView.
         /// </summary>
         async void webOnNavigating(object sender, WebNavigatingEventArgs e)
         {
@@ -183,8 +184,8 @@ namespace ZendaRia.pages
 
             if (url.Contains("?"))
             {
-                url = url.Substring(url.IndexOf("?"));
-                if (url.Contains("&"))
+                url = url.Substring(url.IndexOf("?") + 1);
+                if (url.Contains("="))
                 {
 
                     foreach (String s in url.Split('&'))
@@ -213,6 +214,7 @@ namespace ZendaRia.pages
 
             if (targetPage != null && targetPage.Length > 0)
             {
+                e.Cancel = true;
 
                 // For "uri" the parameter is unescaped and opened outside the app, and the page
                 // stays as it is.
@@ -243,9 +245,9 @@ namespace ZendaRia.pages
                 INavigation navigation = Application.Current.MainPage.Navigation;
                 if (idx > 0)
                 {
-                    // Pops back to the match itself, e.g. stack count 5 with the match at 3 pops 2
-                    // pages; the matching page is then pushed again fresh.
-                    int popCount = Navigation.NavigationStack.Count - idx;
+                    // Pops the match and the pages above it, e.g. stack count 5 with the match at 3
+                    // pops 3 pages; the matching page is then pushed again fresh.
+                    int popCount = Navigation.NavigationStack.Count - idx + 1;
                     for (int i = 0; i < popCount; i++)
                     {
                        await navigation.PopAsync();
