@@ -51,7 +51,7 @@ namespace ZendaRia.Tests
         public void FirstStartShowsTheStates()
         {
             Phone.Start();
-            string screen = Phone.WaitFor("== Konfiguration [Konfiguration1]");
+            string screen = Phone.WaitFor("== Konfiguration [Konfiguration]");
             Assert.Contains("[1] Brandenburg", screen);
             Assert.Contains("[3] Hamburg", screen);
             // Once shown, the list is not loaded again and again.
@@ -91,8 +91,8 @@ namespace ZendaRia.Tests
             Phone.Command("link 2");
             Until(() => Phone.Alerts.Count == 4);
             Assert.Equal(new[] { "url", "Verbindungsfehler", "Verbindungsfehler", "Verbindungsfehler" }, Phone.Alerts);
-            Until(() => Stack() == "Konfiguration1:Konfiguration");
-            Phone.WaitFor("== Konfiguration [Konfiguration1]");
+            Until(() => Stack() == "Konfiguration:Konfiguration");
+            Phone.WaitFor("== Konfiguration [Konfiguration]");
         }
 
         [Fact]
@@ -111,7 +111,7 @@ namespace ZendaRia.Tests
             Until(() => Stack() == "Startseite:,Webpage:BRARERIX Mobil");
             Phone.WaitFor("[4] Bundesland wechseln");
             Phone.Command("link 4");
-            Phone.WaitFor("== Konfiguration [Konfiguration1]");
+            Phone.WaitFor("== Konfiguration [Konfiguration]");
         }
 
         [Fact]
@@ -153,7 +153,7 @@ namespace ZendaRia.Tests
             Phone.Command("back");
             Phone.WaitFor("== Erweiterte Suche [Webpage]");
             Phone.Command("press Einstellungen");
-            Until(() => Stack() == "Konfiguration1:Konfiguration");
+            Until(() => Stack() == "Konfiguration:Konfiguration");
         }
 
         [Fact]
@@ -205,7 +205,7 @@ namespace ZendaRia.Tests
         public void GetUrlAddsTheAppParameterToTheStatesAddress()
         {
             Phone.Start();
-            Phone.WaitFor("[Konfiguration1]");
+            Phone.WaitFor("[Konfiguration]");
             Phone.Run(() =>
             {
                 var ac = new ZendaRia.data.AppContext();

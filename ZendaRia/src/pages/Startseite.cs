@@ -29,7 +29,7 @@ namespace ZendaRia.pages
 
             if(AppContext.Bundesland == null)
             {
-                await Navigation.PushAsync(new Konfiguration1(AppContext));
+                await Navigation.PushAsync(new Konfiguration(AppContext));
             }
             else
             {

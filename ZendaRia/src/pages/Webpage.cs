@@ -56,7 +56,7 @@ namespace ZendaRia.pages
 
             if(ac.Bundesland == null)
             {
-                Navigation.InsertPageBefore(new Konfiguration1(ac), Navigation.NavigationStack[0]);
+                Navigation.InsertPageBefore(new Konfiguration(ac), Navigation.NavigationStack[0]);
                 await Navigation.PopToRootAsync();
                 return;
             }
@@ -88,7 +88,7 @@ namespace ZendaRia.pages
             {
                 await DisplayAlert("Verbindungsfehler", "Bitte überprüfen Sie Ihre Internetverbindung.", "OK");
 
-                Navigation.InsertPageBefore(new Konfiguration1(ac), Navigation.NavigationStack[0]);
+                Navigation.InsertPageBefore(new Konfiguration(ac), Navigation.NavigationStack[0]);
                 await Navigation.PopToRootAsync();
             }
 
@@ -146,7 +146,7 @@ namespace ZendaRia.pages
 
              if(item.Text == "Einstellungen")
              {
-                 Navigation.InsertPageBefore(new Konfiguration1(ac), Navigation.NavigationStack[0]);
+                 Navigation.InsertPageBefore(new Konfiguration(ac), Navigation.NavigationStack[0]);
                 await Navigation.PopToRootAsync();
              }
 
@@ -274,7 +274,7 @@ namespace ZendaRia.pages
 
                 if (targetPage == "konfiguration")
                 {
-                    await navigation.PushAsync(new Konfiguration1(ac));
+                    await navigation.PushAsync(new Konfiguration(ac));
                 }
 
             }

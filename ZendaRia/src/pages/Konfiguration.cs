@@ -4,13 +4,13 @@ using Xamarin.Forms;
 
 namespace ZendaRia.pages
 {
-    class Konfiguration1 : ContentPage
+    class Konfiguration : ContentPage
     {
 
         private WebView webview;
         private AppContext ac;
 
-        public Konfiguration1(AppContext p_ac)
+        public Konfiguration(AppContext p_ac)
         {
             ac = p_ac;
             Title = "Konfiguration";
