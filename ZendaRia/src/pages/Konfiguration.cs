@@ -34,7 +34,7 @@ namespace ZendaRia.pages
         private void reloadHtml()
         {
             var html = new HtmlWebViewSource();
-            string styleTag = @"
+            string htmlText = @"
                 <html>
                 <head>
                 <style>
@@ -51,11 +51,11 @@ namespace ZendaRia.pages
             // style.
             if (Device.OS == TargetPlatform.Android)
             {
-                styleTag += @"div { 
+                htmlText += @"div { 
                             background-image: url(""data:image/png;base64,iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAYAAAAf8/9hAAAAGXRFWHRTb2Z0d2FyZQBBZG9iZSBJbWFnZVJlYWR5ccllPAAAAchJREFUeNpi+P//PwM69g8IynT38OrFJoeOGUEEMigoLEljZmKe+f7De4Y3r1/3b9q0vogBD2BCF1BWUu3Q0NBiUFVRY5CUlCr09Q3oJckAfgF+HwlJyXcKiooMikpKDEB2kbePXx8uAzC8AAIbN223YGVl3fr+/Tuhhw8eMNy9d5fh+bOnfdu2bSkm6AIQ8PfzPPH9+3dvXl6+99IyMgwK8goM4uISRR6e3r1EGQACwUG+J358/+bFy8P7XlpamkFOTo5BXEysyN3ds5coA0AgLCzoxJ8/v535+fmfycjIMoCwkJBQkYOD03SiDACBr9++MjAxMzPw8vEyCAoKMvDx8TGws7MT54KqqhoLoAv2/vn9S+r3798Mf/7+Yfj792/fzp3bMwkakJ6RZcHDy7uNkZFJ8MvXLwyvX79iePniRd+cObNQYoIFm+aUlFQLWVnZrfx8vIJ///xiePf2E8PTp0/7Jk7sx4hGDAMSE5OsZGRkNvPzCwiBksjbt+8Ynj9/1j958qRibJZhGCAqKrpFQEBAkJGRgQGYkICan/dNmza1mOikzMbGWgEKrHdAzU+fPe3HpxkMsGXRwsKirOTkZKKyM0CAAQCDzPQ+2aJM2gAAAABJRU5ErkJggg=="");
                         } ";
             }
-            styleTag += @"
+            htmlText += @"
 	                span {
 		                display: block;
 		                padding: 10px 10px 10px 0px;
@@ -69,14 +69,14 @@ namespace ZendaRia.pages
             {
                 // Each state becomes a tappable div whose click navigates to a pseudo URL that
                 // webOnNavigating picks up; the page itself is never loaded.
-                styleTag += "<div onclick=\"location.href='file://127.0.0.1/bundesland/" + bl.Name + "'\">" + bl.Name + "</div>";
+                htmlText += "<div onclick=\"location.href='file://127.0.0.1/bundesland/" + bl.Name + "'\">" + bl.Name + "</div>";
             }
-            styleTag += @"</body>
+            htmlText += @"</body>
             </html>
             ";
 
 
-            html.Html = styleTag;
+            html.Html = htmlText;
             webview.Source = html;
         }
 

@@ -18,8 +18,7 @@ namespace ZendaRia.aa.proxy
             {
                 using (var response = await httpClient.GetAsync(uri))
                 {
-                    var content = await response.Content.ReadAsStringAsync();
-                    return content;
+                    return await response.Content.ReadAsStringAsync();
                 }
             }
         }
@@ -31,19 +30,17 @@ namespace ZendaRia.aa.proxy
         public static async Task<string> callSoap(string url, string soapAction, string requestString)
         {
             Uri uri = new Uri(url);
-            string content = requestString;
             using (var httpClient = new HttpClient())
             {
                 // The SOAPAction header goes on this client only, since each call builds and
                 // disposes its own HttpClient.
                 httpClient.DefaultRequestHeaders.Add("SOAPAction", soapAction);
                 // Body is sent as UTF-8 with content type text/xml.
-                var soapResponse = new StringContent(content, Encoding.UTF8, "text/xml");
+                var soapRequest = new StringContent(requestString, Encoding.UTF8, "text/xml");
 
-                using (var response = await httpClient.PostAsync(uri, soapResponse))
+                using (var response = await httpClient.PostAsync(uri, soapRequest))
                 {
-                    var Result = await response.Content.ReadAsStringAsync();
-                    return Result;
+                    return await response.Content.ReadAsStringAsync();
                 }
             }
 

@@ -23,9 +23,7 @@ namespace ZendaRia.pages.anmeldung
         /// </summary>
         private void loadHtml()
         {
-            var htmlSource = new HtmlWebViewSource();
-            ZendaRia.data.veranstaltung.BobjVeranstaltung currentVesg = AppContext.CurrentVeranstaltung;
-            this.Browser.Source = AppContext.getAnmeldungDetailUrl(currentVesg.Id);
+            this.Browser.Source = AppContext.getAnmeldungDetailUrl(AppContext.CurrentVeranstaltung.Id);
         }
 
         private async void webOnNavigating(object sender, WebNavigatingEventArgs e)
